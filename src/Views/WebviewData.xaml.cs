@@ -7,6 +7,7 @@ using Xamarin.Essentials;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 using static Xamarin.Essentials.Permissions;
+using Switch = Xamarin.Forms.Switch;
 
 
 namespace CommandControl.Views
@@ -88,7 +89,7 @@ namespace CommandControl.Views
             };
             RelativeLayout.SetWidthConstraint(onecolor, Constraint.RelativeToParent(parent => parent.Width));
             RelativeLayout.SetHeightConstraint(onecolor, Constraint.RelativeToParent(parent => parent.Height));
-            pickerLayout.Children.Add(onecolor);
+            ((Layout<View>)pickerLayout).Children.Add(onecolor);
 
             pick = new Picker
             {
@@ -97,7 +98,7 @@ namespace CommandControl.Views
             };
             RelativeLayout.SetWidthConstraint(pick, Constraint.RelativeToParent(parent => parent.Width));
             RelativeLayout.SetHeightConstraint(pick, Constraint.RelativeToParent(parent => parent.Height));
-            pickerLayout.Children.Add(pick);
+            ((Layout<View>)pickerLayout).Children.Add(pick);
 
             headerGrid.Children.Add(pickerLayout);
 

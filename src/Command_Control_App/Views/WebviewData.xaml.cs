@@ -11,6 +11,8 @@ using Xamarin.Forms;
 using Xamarin.Forms.PlatformConfiguration.AndroidSpecific;
 using Xamarin.Forms.Xaml;
 using static CommandControl.App;
+using Application = Xamarin.Forms.Application;
+using WebView = Xamarin.Forms.PlatformConfiguration.AndroidSpecific.WebView;
 
 namespace CommandControl.Views
 {
@@ -145,7 +147,7 @@ namespace CommandControl.Views
                 PdfSharp.Pdf.PdfPage page = document.AddPage();
                 page.Orientation = PdfSharp.PageOrientation.Landscape;
                 PdfSharp.Drawing.XGraphics gfx = PdfSharp.Drawing.XGraphics.FromPdfPage(page);
-                PdfSharp.Drawing.XFont font = new PdfSharp.Drawing.XFont(service.GetDefaultSystemFont(), 14, PdfSharp.Drawing.XFontStyle.Bold);
+                PdfSharp.Drawing.XFont font = new PdfSharp.Drawing.XFont(service.GetDefaultSystemFont(), 14, PdfSharp.Drawing.XFontStyleEx.Bold);
 
                 byte[] imageAsBytes = Convert.FromBase64String(value);
                 gfx.DrawString(time, font, PdfSharp.Drawing.XBrushes.Black, new PdfSharp.Drawing.XRect(20, 20, page.Width, 40), PdfSharp.Drawing.XStringFormats.Center);

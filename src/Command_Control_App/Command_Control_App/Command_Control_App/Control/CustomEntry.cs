@@ -1,0 +1,8 @@
+using Xamarin.Forms;
+
+namespace CommandControl.Control
+{
+    public class CustomEntry : Entry
+    {
+    }
+}

@@ -1,0 +1,70 @@
+// Stand-in for Xamarin.Essentials (its served build throws NotImplementedInReferenceAssemblyException
+// off the phone): only the members the app calls. Preferences are kept in a file beside the program,
+// so a login stands across starts; the network is Internet until the device is switched offline.
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Text.Json;
+using System.Threading.Tasks;
+
+namespace Xamarin.Essentials
+{
+    public static class Preferences
+    {
+        static readonly string file = Path.Combine(AppContext.BaseDirectory, "preferences.json");
+
+        static Dictionary<string, string> Load() =>
+            File.Exists(file) ? JsonSerializer.Deserialize<Dictionary<string, string>>(File.ReadAllText(file)) : new Dictionary<string, string>();
+
+        public static bool ContainsKey(string key) => Load().ContainsKey(key);
+
+        public static string Get(string key, string defaultValue) => Load().TryGetValue(key, out var value) ? value : defaultValue;
+
+        public static void Set(string key, string value)
+        {
+            var all = Load();
+            all[key] = value;
+            File.WriteAllText(file, JsonSerializer.Serialize(all));
+        }
+    }
+
+    public enum NetworkAccess
+    {
+        None,
+        Internet
+    }
+
+    public static class Connectivity
+    {
+        /// <summary>The device's network; the host switches it offline and back.</summary>
+        public static NetworkAccess NetworkAccess { get; set; } = NetworkAccess.Internet;
+    }
+
+    public class ShareFile
+    {
+        public ShareFile(string fullPath) => FullPath = fullPath;
+
+        public string FullPath { get; }
+    }
+
+    public class ShareFileRequest
+    {
+        public string Title { get; set; }
+
+        public ShareFile File { get; set; }
+    }
+
+    public static class Share
+    {
+        /// <summary>The share sheet: prints what it was handed.</summary>
+        public static Task RequestAsync(ShareFileRequest request)
+        {
+            Console.WriteLine($"[share sheet] {request.Title}: {request.File.FullPath}");
+            return Task.CompletedTask;
+        }
+    }
+
+    public static class Permissions
+    {
+    }
+}
