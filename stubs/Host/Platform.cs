@@ -34,8 +34,8 @@ namespace Stubs.Host
             DependencyService.Register<IBaseUrl, BaseUrl>();
             DependencyService.Register<ISystemHelper, SystemHelper>();
             GlobalFontSettings.FontResolver = new FontResolver();
-            MessagingCenter.Subscribe<Dashboard>(WebFolder, "PreventLandscape", page => Console.WriteLine("[orientation] portrait only"));
-            MessagingCenter.Subscribe<WebviewData>(WebFolder, "AllowLandscape", page => Console.WriteLine("[orientation] portrait and landscape"));
+            MessagingCenter.Subscribe<Dashboard>(typeof(Platform), "PreventLandscape", page => Console.WriteLine("[orientation] portrait only"));
+            MessagingCenter.Subscribe<WebviewData>(typeof(Platform), "AllowLandscape", page => Console.WriteLine("[orientation] portrait and landscape"));
         }
 
         class PlatformServices : IPlatformServices

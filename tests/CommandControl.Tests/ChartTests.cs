@@ -1,6 +1,8 @@
 using System.IO;
 using System.Linq;
 using PdfSharp.Pdf;
+using PdfSharp.Pdf.Content;
+using PdfSharp.Pdf.Content.Objects;
 using PdfSharp.Pdf.IO;
 using Stubs.Host;
 using Xamarin.Forms;
@@ -63,7 +65,10 @@ namespace CommandControl.Tests
             string shared = Output.Split('\n').Single(line => line.StartsWith("[share sheet] graph: ")).Substring("[share sheet] graph: ".Length);
             Assert.EndsWith("graph.pdf", shared);
             PdfPage page = PdfReader.Open(shared, PdfDocumentOpenMode.Import).Pages[0];
-            Assert.Contains("/Image", page.Resources.Elements.GetDictionary("/XObject").Elements.Values.Select(item => ((PdfSharp.Pdf.Advanced.PdfReference)item).Value.ToString()).First());
+            var operators = ContentReader.ReadContent(page).OfType<COperator>().ToList();
+            var text = (CString)operators.Single(op => op.OpCode.OpCodeName == OpCodeName.Tj).Operands[0];
+            Assert.Equal(Get<Label>("lldate").Text.Length, text.Value.Length);
+            Assert.Contains(operators, op => op.OpCode.OpCodeName == OpCodeName.Do);
         }
     }
 }

@@ -32,7 +32,7 @@ namespace CommandControl
         /// Shows or hides the loading indicator.
         /// </summary>
         /// <param name="show">true to show the indicator, false to hide it.</param>
-        /// <param name="cancelable">whether the user may dismiss it; the app always passes false.</param>
+        /// <param name="cancelable">the app always passes false; the indicator cannot be dismissed.</param>
         public static Task ShowLoading(bool show, bool cancelable)
         {
             if (show)
