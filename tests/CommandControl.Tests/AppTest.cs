@@ -33,7 +33,6 @@ namespace CommandControl.Tests
 
         static AppTest()
         {
-            File.Copy(original, DataFile, true);
             WebApplication server = RalmefenServer.Create(new[] { "--urls", "http://127.0.0.1:0", "--data", DataFile });
             server.Start();
             serverUrl = server.Urls.First() + "/";
