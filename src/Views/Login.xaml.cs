@@ -64,7 +64,7 @@ namespace CommandControl.Views
                             App.Username = etUsername.Text;
                             App.Password = etPassword.Text;
                             Preferences.Set("Username", etUsername.Text);
-                            Preferences.Set("Password", etPassword.Text);
+                            await SecureStorage.SetAsync("Password", etPassword.Text);
                             flag = 1;
                         }
                     }

@@ -6,6 +6,7 @@ using System.Linq;
 using System.Text.Json.Nodes;
 using Microsoft.AspNetCore.Builder;
 using Microsoft.AspNetCore.Http;
+using Microsoft.AspNetCore.Mvc;
 using Microsoft.Extensions.Configuration;
 using Microsoft.AspNetCore.Hosting;
 
@@ -23,8 +24,8 @@ namespace Stubs.Server
             string dataFile = app.Configuration["data"] ?? Path.Combine(app.Environment.ContentRootPath, "data.json");
             JsonNode Data() => JsonNode.Parse(File.ReadAllText(dataFile));
 
-            // isLogin true: the Login page; false: the Dashboard's check of a standing login.
-            app.MapGet("/api/AuthenticateUserData", (string user, string password, bool isLogin) =>
+            // A form: isLogin true from the Login page; false from the Dashboard's check of a standing login.
+            app.MapPost("/api/AuthenticateUserData", ([FromForm] string user, [FromForm] string password, [FromForm] bool isLogin) =>
             {
                 var data = Data();
                 var found = data["users"].AsArray().FirstOrDefault(u => (string)u["user"] == user && (string)u["password"] == password);
@@ -43,7 +44,7 @@ namespace Stubs.Server
                     ["Message"] = (string)data["groups"][(string)name]["Message"]
                 });
                 return new JsonArray(rows.ToArray<JsonNode>()).ToJsonString();
-            });
+            }).DisableAntiforgery();
 
             // The group's five rows: Volume, AHT, Shrinkage, AUX, Summary; an unknown group is not found.
             app.MapGet("/api/DownloadGraph", (string virtualGroup) =>

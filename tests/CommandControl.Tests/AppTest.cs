@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Net;
@@ -20,7 +21,8 @@ namespace CommandControl.Tests
 {
     /// <summary>
     /// Runs the app on the host's screen against the server stand-in on a free loopback port,
-    /// with a fresh copy of the server's data file, no standing login and the network on.
+    /// with a fresh copy of the server's data file, no preferences or stored password (so no standing
+    /// login) and the network on.
     /// </summary>
     public abstract class AppTest
     {
@@ -28,12 +30,20 @@ namespace CommandControl.Tests
         protected static readonly string DataFile = Path.GetTempFileName();
         static readonly string serverUrl;
 
+        /// <summary>The path and query of each request the server was sent.</summary>
+        protected static readonly List<string> RequestUrls = new List<string>();
+
         protected readonly Screen Screen = new Screen();
         readonly StringWriter output = new StringWriter();
 
         static AppTest()
         {
             WebApplication server = RalmefenServer.Create(new[] { "--urls", "http://127.0.0.1:0", "--data", DataFile });
+            server.Use((context, next) =>
+            {
+                RequestUrls.Add(context.Request.Path + context.Request.QueryString);
+                return next(context);
+            });
             server.Start();
             serverUrl = server.Urls.First() + "/";
         }
@@ -42,7 +52,8 @@ namespace CommandControl.Tests
         {
             File.Copy(original, DataFile, true);
             App.datamanager.BaseUrl = serverUrl;
-            Preferences.Set("IsLogin", "false");
+            File.Delete(Path.Combine(AppContext.BaseDirectory, "preferences.json"));
+            File.Delete(Path.Combine(AppContext.BaseDirectory, "securestorage.json"));
             Connectivity.NetworkAccess = NetworkAccess.Internet;
             Console.SetOut(output);
         }

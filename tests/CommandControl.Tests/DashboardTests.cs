@@ -28,7 +28,9 @@ namespace CommandControl.Tests
             Assert.Equal("72 %", Get<Label>("twoper").Text);
             Assert.Equal(0.72, Get<AnimatedProgressBar>("twocolor").Progress, 3);
             Assert.StartsWith("Last Updated On : ", Get<Label>("timetext").Text);
-            Assert.Equal(new[] { "alice", "alice123", "true" }, new[] { "Username", "Password", "IsLogin" }.Select(key => Preferences.Get(key, "")));
+            Assert.Equal(new[] { "alice", "", "true" }, new[] { "Username", "Password", "IsLogin" }.Select(key => Preferences.Get(key, "")));
+            // The password goes in the request's body, not in its address.
+            Assert.Contains("/api/AuthenticateUserData", RequestUrls);
         }
 
         [Fact]
@@ -63,8 +65,10 @@ namespace CommandControl.Tests
             StartLoggedIn();
 
             EditData("\"SL\": \"100\"", "\"SL\": \"42\"");
+            EditData("\"SL\": \"72\"", "\"SL\": \"7.5\"");
             Run("refresh");
             Assert.Equal("42 %", Get<Label>("oneper").Text);
+            Assert.Equal(0.075, Get<AnimatedProgressBar>("twocolor").Progress, 3);
             Assert.False(Get<RefreshView>("refresh").IsRefreshing);
             Run("offline", "refresh");
             Assert.Contains("RALMEFEN: Internet connection lost please try again [OK]", Output);
@@ -109,6 +113,9 @@ namespace CommandControl.Tests
             Run("offline", "tap one");
             Assert.Contains("RALMEFEN: Internet connection lost please try again [OK]", Output);
             Run("online");
+            EditData("\"Technical\", \"Sales\", \"Billing\", \"Retention\", \"Claims\", \"Support\", \"Onboarding\"", "\"Sales\", \"Billing\"");
+            Run("refresh", "tap six");
+            Assert.IsType<Dashboard>(Screen.Page);
             EditData("\"Billing\": {", "\"Gone\": {");
             Run("tap one");
             Assert.Contains("RALMEFEN: Server connection lost [OK]", Output);

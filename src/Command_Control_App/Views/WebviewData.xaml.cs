@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.IO;
 using System.Net;
 using System.Web;
@@ -44,7 +45,7 @@ namespace CommandControl.Views
             w = Application.Current.MainPage.Width;
             w -= 200;
             //converting into string
-            width = Convert.ToString(w);
+            width = Convert.ToString(w, CultureInfo.InvariantCulture);
 
             //picker data for impacts
             impactdata.Add("Volume Impact");

@@ -20,7 +20,9 @@ namespace CommandControl
 
         public string AuthenticateUserData(string user, string password, bool isLogin)
         {
-            return Get("api/AuthenticateUserData?user=" + Uri.EscapeDataString(user) + "&password=" + Uri.EscapeDataString(password) + "&isLogin=" + isLogin);
+            var form = new FormUrlEncodedContent(new Dictionary<string, string> { ["user"] = user, ["password"] = password, ["isLogin"] = isLogin.ToString() });
+            var response = client.PostAsync(BaseUrl + "api/AuthenticateUserData", form).GetAwaiter().GetResult();
+            return response.EnsureSuccessStatusCode().Content.ReadAsStringAsync().GetAwaiter().GetResult();
         }
 
         public List<WebviewModel> DownloadGraph(string virtualGroup)

@@ -4,6 +4,7 @@ using CommandControl.ViewModels;
 using Newtonsoft.Json;
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Linq;
 using System.Threading.Tasks;
 using Xamarin.Essentials;
@@ -85,7 +86,7 @@ namespace CommandControl.Views
                         }
                         else
                         {
-                            onecolor.AnimatedProgress = Convert.ToDouble("0." + virtualGroupModel[0].SL);
+                            onecolor.AnimatedProgress = Convert.ToDouble(virtualGroupModel[0].SL, CultureInfo.InvariantCulture) / 100;
                         }
 
                         if (virtualGroupModel[1].SL == "100")
@@ -94,7 +95,7 @@ namespace CommandControl.Views
                         }
                         else
                         {
-                            twocolor.AnimatedProgress = Convert.ToDouble("0." + virtualGroupModel[1].SL);
+                            twocolor.AnimatedProgress = Convert.ToDouble(virtualGroupModel[1].SL, CultureInfo.InvariantCulture) / 100;
                         }
 
                         if (virtualGroupModel[2].SL == "100")
@@ -103,7 +104,7 @@ namespace CommandControl.Views
                         }
                         else
                         {
-                            threecolor.AnimatedProgress = Convert.ToDouble("0." + virtualGroupModel[2].SL);
+                            threecolor.AnimatedProgress = Convert.ToDouble(virtualGroupModel[2].SL, CultureInfo.InvariantCulture) / 100;
                         }
                     }
                     catch
@@ -135,7 +136,7 @@ namespace CommandControl.Views
                         }
                         else
                         {
-                            onecolor.AnimatedProgress = Convert.ToDouble("0." + virtualGroupModel[0].SL);
+                            onecolor.AnimatedProgress = Convert.ToDouble(virtualGroupModel[0].SL, CultureInfo.InvariantCulture) / 100;
                         }
 
                         if (virtualGroupModel[1].SL == "100")
@@ -144,7 +145,7 @@ namespace CommandControl.Views
                         }
                         else
                         {
-                            twocolor.AnimatedProgress = Convert.ToDouble("0." + virtualGroupModel[1].SL);
+                            twocolor.AnimatedProgress = Convert.ToDouble(virtualGroupModel[1].SL, CultureInfo.InvariantCulture) / 100;
                         }
 
                         if (virtualGroupModel[2].SL == "100")
@@ -153,7 +154,7 @@ namespace CommandControl.Views
                         }
                         else
                         {
-                            threecolor.AnimatedProgress = Convert.ToDouble("0." + virtualGroupModel[2].SL);
+                            threecolor.AnimatedProgress = Convert.ToDouble(virtualGroupModel[2].SL, CultureInfo.InvariantCulture) / 100;
                         }
                         if (virtualGroupModel[3].SL == "100")
                         {
@@ -161,7 +162,7 @@ namespace CommandControl.Views
                         }
                         else
                         {
-                            fourcolor.AnimatedProgress = Convert.ToDouble("0." + virtualGroupModel[3].SL);
+                            fourcolor.AnimatedProgress = Convert.ToDouble(virtualGroupModel[3].SL, CultureInfo.InvariantCulture) / 100;
                         }
                     }
                     catch
@@ -194,7 +195,7 @@ namespace CommandControl.Views
                         }
                         else
                         {
-                            onecolor.AnimatedProgress = Convert.ToDouble("0." + virtualGroupModel[0].SL);
+                            onecolor.AnimatedProgress = Convert.ToDouble(virtualGroupModel[0].SL, CultureInfo.InvariantCulture) / 100;
                         }
 
                         if (virtualGroupModel[1].SL == "100")
@@ -203,7 +204,7 @@ namespace CommandControl.Views
                         }
                         else
                         {
-                            twocolor.AnimatedProgress = Convert.ToDouble("0." + virtualGroupModel[1].SL);
+                            twocolor.AnimatedProgress = Convert.ToDouble(virtualGroupModel[1].SL, CultureInfo.InvariantCulture) / 100;
                         }
 
                         if (virtualGroupModel[2].SL == "100")
@@ -212,7 +213,7 @@ namespace CommandControl.Views
                         }
                         else
                         {
-                            threecolor.AnimatedProgress = Convert.ToDouble("0." + virtualGroupModel[2].SL);
+                            threecolor.AnimatedProgress = Convert.ToDouble(virtualGroupModel[2].SL, CultureInfo.InvariantCulture) / 100;
                         }
                         if (virtualGroupModel[3].SL == "100")
                         {
@@ -220,7 +221,7 @@ namespace CommandControl.Views
                         }
                         else
                         {
-                            fourcolor.AnimatedProgress = Convert.ToDouble("0." + virtualGroupModel[3].SL);
+                            fourcolor.AnimatedProgress = Convert.ToDouble(virtualGroupModel[3].SL, CultureInfo.InvariantCulture) / 100;
                         }
                         if (virtualGroupModel[4].SL == "100")
                         {
@@ -228,7 +229,7 @@ namespace CommandControl.Views
                         }
                         else
                         {
-                            fivecolor.AnimatedProgress = Convert.ToDouble("0." + virtualGroupModel[4].SL);
+                            fivecolor.AnimatedProgress = Convert.ToDouble(virtualGroupModel[4].SL, CultureInfo.InvariantCulture) / 100;
                         }
                     }
                     catch
@@ -260,7 +261,7 @@ namespace CommandControl.Views
                         }
                         else
                         {
-                            onecolor.AnimatedProgress = Convert.ToDouble("0." + virtualGroupModel[0].SL);
+                            onecolor.AnimatedProgress = Convert.ToDouble(virtualGroupModel[0].SL, CultureInfo.InvariantCulture) / 100;
                         }
 
                         if (virtualGroupModel[1].SL == "100")
@@ -269,7 +270,7 @@ namespace CommandControl.Views
                         }
                         else
                         {
-                            twocolor.AnimatedProgress = Convert.ToDouble("0." + virtualGroupModel[1].SL);
+                            twocolor.AnimatedProgress = Convert.ToDouble(virtualGroupModel[1].SL, CultureInfo.InvariantCulture) / 100;
                         }
 
                         if (virtualGroupModel[2].SL == "100")
@@ -278,7 +279,7 @@ namespace CommandControl.Views
                         }
                         else
                         {
-                            threecolor.AnimatedProgress = Convert.ToDouble("0." + virtualGroupModel[2].SL);
+                            threecolor.AnimatedProgress = Convert.ToDouble(virtualGroupModel[2].SL, CultureInfo.InvariantCulture) / 100;
                         }
                         if (virtualGroupModel[3].SL == "100")
                         {
@@ -286,7 +287,7 @@ namespace CommandControl.Views
                         }
                         else
                         {
-                            fourcolor.AnimatedProgress = Convert.ToDouble("0." + virtualGroupModel[3].SL);
+                            fourcolor.AnimatedProgress = Convert.ToDouble(virtualGroupModel[3].SL, CultureInfo.InvariantCulture) / 100;
                         }
                         if (virtualGroupModel[4].SL == "100")
                         {
@@ -294,7 +295,7 @@ namespace CommandControl.Views
                         }
                         else
                         {
-                            fivecolor.AnimatedProgress = Convert.ToDouble("0." + virtualGroupModel[4].SL);
+                            fivecolor.AnimatedProgress = Convert.ToDouble(virtualGroupModel[4].SL, CultureInfo.InvariantCulture) / 100;
                         }
                         if (virtualGroupModel[5].SL == "100")
                         {
@@ -302,7 +303,7 @@ namespace CommandControl.Views
                         }
                         else
                         {
-                            sixcolor.AnimatedProgress = Convert.ToDouble("0." + virtualGroupModel[5].SL);
+                            sixcolor.AnimatedProgress = Convert.ToDouble(virtualGroupModel[5].SL, CultureInfo.InvariantCulture) / 100;
                         }
 
                     }
@@ -361,6 +362,10 @@ namespace CommandControl.Views
         /// <param name="position">Position.</param>
         public async void downloaddata(string virtualdata, int position)
         {
+            if (position >= virtualGroupModel.Count)
+            {
+                return;
+            }
             await App.ShowLoading(true, false);
             List<WebviewModel> webviewModel = new List<WebviewModel>();
             int condition = 0;
@@ -417,7 +422,7 @@ namespace CommandControl.Views
             {
                 try
                 {
-                    message = App.datamanager.AuthenticateUserData(Preferences.Get("Username", ""), Preferences.Get("Password", ""), false);
+                    message = App.datamanager.AuthenticateUserData(Preferences.Get("Username", ""), await SecureStorage.GetAsync("Password"), false);
                     if (message.Contains("{\"Table\":[]"))
                     {
                         condition = 1;
