@@ -1,14 +1,5 @@
-using System.Diagnostics;
-using System.Net.Http;
-using Acr.UserDialogs;
 using CommandControl.Control;
-using PdfSharp.Pdf.IO;
-using Xamarin.Essentials;
 using Xamarin.Forms;
-using Xamarin.Forms.Xaml;
-using static Xamarin.Essentials.Permissions;
-using Switch = Xamarin.Forms.Switch;
-
 
 namespace CommandControl.Views
 {
