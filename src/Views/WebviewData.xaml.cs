@@ -5,7 +5,7 @@ namespace CommandControl.Views
 {
     public partial class WebviewData : ContentPage
     {
-        private Image onecolor;
+        private Image pickerIcon;
         private Picker pick;
         private StackLayout stack;
         private Switch sw;
@@ -73,14 +73,14 @@ namespace CommandControl.Views
             var pickerLayout = new RelativeLayout();
             Grid.SetColumn(pickerLayout, 2);
 
-            onecolor = new Image
+            pickerIcon = new Image
             {
                 Source = "iconspin",
                 HorizontalOptions = LayoutOptions.End
             };
-            RelativeLayout.SetWidthConstraint(onecolor, Constraint.RelativeToParent(parent => parent.Width));
-            RelativeLayout.SetHeightConstraint(onecolor, Constraint.RelativeToParent(parent => parent.Height));
-            ((Layout<View>)pickerLayout).Children.Add(onecolor);
+            RelativeLayout.SetWidthConstraint(pickerIcon, Constraint.RelativeToParent(parent => parent.Width));
+            RelativeLayout.SetHeightConstraint(pickerIcon, Constraint.RelativeToParent(parent => parent.Height));
+            ((Layout<View>)pickerLayout).Children.Add(pickerIcon);
 
             pick = new Picker
             {
